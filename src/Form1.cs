@@ -306,13 +306,13 @@ namespace CRI_Installer
                             }
                             if (!ExistsOther)
                             {
-                                FileStrings.Insert(ExtensionLocation + 1, ReportItemsAztecTagCode);
+                                FileStrings.Insert(ExtensionLocation, ReportItemsAztecTagCode);
                                 ExtensionLocation++;
-                                FileStrings.Insert(ExtensionLocation + 1, ReportItemsQRTagCode);
+                                FileStrings.Insert(ExtensionLocation, ReportItemsQRTagCode);
                                 ExtensionLocation++;
-                                FileStrings.Insert(ExtensionLocation + 1, ReportItemsDataMatrixTagCode);
+                                FileStrings.Insert(ExtensionLocation, ReportItemsDataMatrixTagCode);
                                 ExtensionLocation++;
-                                FileStrings.Insert(ExtensionLocation + 1, ReportItemsPDF417TagCode);
+                                FileStrings.Insert(ExtensionLocation, ReportItemsPDF417TagCode);
                                 ExtensionLocation++;
                             }
                             FileStrings.Insert(ExtensionLocation, ReportItemsTagClose);
@@ -461,9 +461,9 @@ namespace CRI_Installer
                 counter++;
             }
 
-            // This flag is cleared, but ExistsRootDesignerItem and ItemDesignerLocation still hold
-            // their values from the designer file pass and are read in the check below.
-            ExistsRootReportItem = false;
+            // The designer file's lines are not in this file, so its insert flag is cleared and the
+            // check below leaves the index where it is.
+            ExistsRootDesignerItem = false;
             if (ExistsRootReportItems)
             {
                 if (!ExistsLinear || !ExistsOther)

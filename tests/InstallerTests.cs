@@ -176,6 +176,47 @@ namespace CRI_Installer.Tests
             Assert.All(items, i => Assert.Contains(typed, (string)i.Attribute("Type")));
         }
 
+        // Installs, lets edit change the configs, then installs again.
+        void Reinstall(Action edit)
+        {
+            Start(form =>
+            {
+                Install(form);
+                edit();
+                Install(form);
+            });
+            Assert.Empty(Messages);
+        }
+
+        static void Drop(string config, Func<string, bool> line)
+        {
+            File.WriteAllLines(config, File.ReadAllLines(config).Where(l => !line(l)));
+        }
+
+        // The designer file holds only its complete designer section.
+        [Fact]
+        public void AMissingReportItemsSectionIsBuiltWholeBeforeExtensionsEnd()
+        {
+            string designer = VS + "/RSReportDesigner.config";
+            Reinstall(() => Drop(designer, l => l.Contains("ReportItems>") || l.Contains("CRI,")));
+            AssertItems(designer, "ReportItems", "CRI,");
+            AssertItems(designer, "ReportItemDesigner", ", ");
+        }
+
+        // The designer section needed entries, and the server's empty section lies below its index.
+        [Fact]
+        public void ServerItemsGoInsideAnEmptySectionFurtherDownThanTheDesignerOne()
+        {
+            string server = RS + "/rsreportserver.config";
+            Reinstall(() =>
+            {
+                Drop(VS + "/RSReportDesigner.config", l => l.Contains(", MidaDex"));
+                Drop(server, l => l.Contains("CRI,"));
+                File.WriteAllText(server, File.ReadAllText(server).Replace("<ReportItems>", string.Concat(Enumerable.Repeat("<Render/>\n", 20)) + "<ReportItems>"));
+            });
+            AssertItems(server, "ReportItems", "CRI,");
+        }
+
         [Fact]
         public void AMissingConfigStopsTheInstallBeforeAnyChange()
         {
