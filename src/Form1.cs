@@ -194,8 +194,8 @@ namespace CRI_Installer
                     ExistsRootReportItems = true;
                     ItemReportLocation = counter;
                 }
-                // This is true when the line after the opening tag is already an item entry. Its
-                // value later decides whether the other section's index has to move.
+                // This is true when the line after the opening tag is already an item entry. The
+                // designer section's flag is read again when the report items index is shifted.
                 if (TempFindLines.Contains(@"<ReportItems>")
                    && FileStrings[counter + 1].ToString().Contains(@"<ReportItem Name="))
                 {
@@ -224,12 +224,8 @@ namespace CRI_Installer
             {
                 if (!ExistsLinearDesigner || !ExistsOtherDesigner)
                 {
-                    // Lines inserted in the report items section would push a later designer
-                    // section down. This shifts the index to match.
-                    if (ExistsRootReportItem && (ItemDesignerLocation > ItemReportLocation))
-                    {
-                        ItemDesignerLocation++;
-                    }
+                    // The entries go in right after the opening tag.
+                    ItemDesignerLocation++;
                     if (!ExistsLinearDesigner)
                     {
                         FileStrings.Insert(ItemDesignerLocation, ReportItemDesignerTagCode);
@@ -256,10 +252,11 @@ namespace CRI_Installer
                 if (!ExistsLinear || !ExistsOther)
                 {
                     // When designer lines were inserted above the report items tag, the stored
-                    // index of that tag is out of date and is moved forward.
-                    if (ExistsRootDesignerItem && (ItemReportLocation > ItemDesignerLocation))
+                    // index of that tag is out of date and is moved forward by as many lines as the
+                    // file has grown since it was read.
+                    if (ExistsRootDesignerItem && (ItemReportLocation + FileStrings.Count - counter > ItemDesignerLocation))
                     {
-                        ItemReportLocation++;
+                        ItemReportLocation += FileStrings.Count - counter;
                     }
                     if (!ExistsLinear)
                     {
@@ -284,11 +281,13 @@ namespace CRI_Installer
                     ExistsRootReportItem = true;
                 }
             }
+            // Lines inserted in the sections above move </Extensions> down by as many lines.
+            ExtensionLocation += FileStrings.Count - counter;
             // When the file has no report items section, one is built right before </Extensions>,
             // but only when a designer section and its linear entry already exist.
             if (!ExistsRootReportItems)
             {
-                if (!ExistsLinear || !ExistsLinear)
+                if (!ExistsLinear || !ExistsOther)
                 {
                     if (ExistsRootDesignerItems)
                     {

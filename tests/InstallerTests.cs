@@ -167,10 +167,10 @@ namespace CRI_Installer.Tests
                 .Select(n => "FullTrust " + RS + @"\bin\MidaDex_ReportingServices_" + n + "CRI.dll"), grants);
         }
 
-        // The section holds the five barcode items, each typed as the section needs.
+        // The section, right under Extensions, holds the five barcode items, each typed as it needs.
         static void AssertItems(string config, string section, string typed)
         {
-            var items = XDocument.Load(config).Descendants(section).Single().Elements("ReportItem");
+            var items = XDocument.Load(config).Root.Element("Extensions").Element(section).Elements("ReportItem");
             Assert.Equal(new[] { "AztecBarcode", "DataMatrixBarcode", "LinearBarcode", "PDF417Barcode", "QRCodeBarcode" },
                 items.Select(i => (string)i.Attribute("Name")).OrderBy(n => n));
             Assert.All(items, i => Assert.Contains(typed, (string)i.Attribute("Type")));
@@ -193,12 +193,18 @@ namespace CRI_Installer.Tests
             File.WriteAllLines(config, File.ReadAllLines(config).Where(l => !line(l)));
         }
 
-        // The designer file holds only its complete designer section.
-        [Fact]
-        public void AMissingReportItemsSectionIsBuiltWholeBeforeExtensionsEnd()
+        // The designer file holds one section with the linear entry, or both sections empty with the
+        // designer one first.
+        [Theory]
+        [InlineData("<ReportItemDesigner>", "<ReportItem Name=\"LinearBarcode\" Type=\"MidaDex.ReportingServices.LinearBarcode, MidaDex_ReportingServices_Barcode\" />", "</ReportItemDesigner>")]
+        [InlineData("<ReportItems>", "<ReportItem Name=\"LinearBarcode\" Type=\"MidaDex.ReportingServices.LinearBarcodeCRI,MidaDex_ReportingServices_BarcodeCRI\"/>", "</ReportItems>")]
+        [InlineData("<ReportItemDesigner>", "</ReportItemDesigner>", "<ReportItems>", "</ReportItems>")]
+        public void TheDesignerSectionsAreCompletedOrBuiltInPlace(params string[] sections)
         {
             string designer = VS + "/RSReportDesigner.config";
-            Reinstall(() => Drop(designer, l => l.Contains("ReportItems>") || l.Contains("CRI,")));
+            File.WriteAllLines(designer, new[] { "<Configuration>", "<Extensions>" }.Concat(sections).Concat(new[] { "</Extensions>", "</Configuration>" }));
+            Start(Install);
+            Assert.Empty(Messages);
             AssertItems(designer, "ReportItems", "CRI,");
             AssertItems(designer, "ReportItemDesigner", ", ");
         }
