@@ -552,28 +552,27 @@ namespace CRI_Installer
                 FileToWrite.Close();
             }
 
-            // These flags are true when an entry is missing and are cleared once the library name
-            // appears anywhere in the file. As with the type entries, one matching 2D library
-            // counts for all four.
-            bool ExistsBarcode = true;
-            bool ExistsOtherBarcode = true;
+            // These flags are cleared once the library name appears anywhere in the file. As with
+            // the type entries, one matching 2D library counts for all four.
+            bool MissingBarcode = true;
+            bool MissingOtherBarcode = true;
             foreach (string TempFindLines in FileStrings)
             {
                 if (TempFindLines.Contains("MidaDex_ReportingServices_BarcodeCRI.dll"))
                 {
-                    ExistsBarcode = false;
+                    MissingBarcode = false;
                 }
                 if (TempFindLines.Contains("MidaDex_ReportingServices_AztecCRI.dll")
                     || TempFindLines.Contains("MidaDex_ReportingServices_DataMatrixCRI.dll")
                     || TempFindLines.Contains("MidaDex_ReportingServices_PDF417CRI.dll")
                     || TempFindLines.Contains("MidaDex_ReportingServices_QRCodeCRI.dll"))
                 {
-                    ExistsOtherBarcode = false;
+                    MissingOtherBarcode = false;
                 }
             }
             // The policy file is rewritten only when at least one grant is missing, so a rerun on
             // a configured server leaves it untouched.
-            if (ExistsBarcode || ExistsOtherBarcode)
+            if (MissingBarcode || MissingOtherBarcode)
             {
                 // The insert point is the first line at or after the first <CodeGroup line that
                 // contains "/>", which is the first self-closing element within or after that code
@@ -603,7 +602,7 @@ namespace CRI_Installer
                 // still written back below.
                 if (FoundCodeGroup)
                 {
-                    if (ExistsBarcode)
+                    if (MissingBarcode)
                     {
                         // The index is moved past the matched line before the first insert, so the
                         // new code groups go after it and not before it.
@@ -636,7 +635,7 @@ namespace CRI_Installer
                     // The four 2D grants are inserted one after another, each beginning one line
                     // past the previous closing tag. When both blocks run, they form a single
                     // contiguous run of code groups.
-                    if (ExistsOtherBarcode)
+                    if (MissingOtherBarcode)
                     {
                         ExtensionLocation++;
                         FileStrings.Insert(ExtensionLocation, @"						<CodeGroup");
