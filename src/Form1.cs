@@ -12,11 +12,9 @@ namespace CRI_Installer
     public partial class Form1 : Form
     {
         //These are the tags to look for in the file if exist already.
+        // The leading tab characters are part of each tag string, so inserted section tags keep
+        // the indentation of the surrounding config lines.
         private string ReportItemsTagOpen = (@"		<ReportItems>");
-        /// <summary>
-        /// The leading tab characters are part of each tag string, so inserted section tags keep
-        /// the indentation of the surrounding config lines.
-        /// </summary>
         private string ReportItemsTagClose = (@"		</ReportItems>");
         private string ReportItemDesignerTagOpen = (@"		<ReportItemDesigner>");
         private string ReportItemDesignerTagClose = (@"		</ReportItemDesigner>");
@@ -368,7 +366,7 @@ namespace CRI_Installer
                 ExtensionLocation++;
                 FileStrings.Insert(ExtensionLocation, ReportItemsTagCode);
                 ExtensionLocation++;
-                FileStrings.Insert(ExtensionLocation, ReportItemsAztecTagCode); ;
+                FileStrings.Insert(ExtensionLocation, ReportItemsAztecTagCode);
                 ExtensionLocation++;
                 FileStrings.Insert(ExtensionLocation, ReportItemsQRTagCode);
                 ExtensionLocation++;
